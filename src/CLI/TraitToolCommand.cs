@@ -1,4 +1,5 @@
 using System;
+using TraitTool.Data;
 using TraitTool.Traits;
 
 namespace TraitTool.CLI
