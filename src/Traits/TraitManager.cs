@@ -138,7 +138,7 @@ namespace TraitTool.Traits
 			}
 			else
 			{
-				if(row.Value != val)
+				if(row.Value != encVal)
 				{
 					row.BeginEdit();
 					row.Value = encVal;
