@@ -245,7 +245,7 @@ namespace TraitTool.Traits
 				ExecuteProcess (javaCommand,
 						" -cp \""+jarLocation+"basServerSystem.jar\" com.rim.bes.bas.system.Encoder encodeAES \""+EscapeArgument(value)+"\" "+encKey,
 						"\""+jarLocation+"\"",
-						1,
+						10000,
 						out result);
 				//result has \r\n chars at the end, remove it. 
 				result = result.Substring(0,result.Length-2);
