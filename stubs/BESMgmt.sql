@@ -26,3 +26,5 @@ CREATE TABLE ServerInstanceV (HostInstanceId int, DisplayName varchar(255));
 CREATE TABLE BASServers (ServerId int PRIMARY KEY, HostName varchar(255));
 
 INSERT INTO ServerDBVersion VALUES ('5.0', '5.0.0.12', '2008-06-02 10:00:00', '2008-06-02 10:00:00');
+-- The encryption key of secure traits (plugin BAS, trait 91, no object).
+INSERT INTO BASTraits (PluginId, TraitId, Value, MetaDataSetPlugInId) VALUES (0, 91, '7c2e9f41a8d35b60', -1);

@@ -54,7 +54,7 @@ namespace TraitTool.Tests
 				Assert.Equal("62", run.Sql("SELECT Value FROM BASTraits WHERE PluginId = 3 AND TraitId = 3 AND PrimaryObjectId = 3"));
 				Assert.Equal(0, run.Run("-user", "bob", "-trait", "SyncDays", "-set", "daily"));
 				Assert.Equal("SyncDays: Changed 'Weekdays' to 'Daily' User:bob@example.com(3)", run.Output.Trim());
-				Assert.Equal("127", run.Sql("SELECT group_concat(Value) FROM BASTraits"));
+				Assert.Equal("127", run.Sql("SELECT group_concat(Value) FROM BASTraits WHERE TraitId = 3"));
 			}
 		}
 
@@ -66,7 +66,7 @@ namespace TraitTool.Tests
 				Assert.Equal(0, run.Run("-server", "SRV01", "-trait", "LogLevel", "-set", "3"));
 				Assert.Equal(0, run.Run("-server", "SRV01", "-trait", "LogLevel", "-erase"));
 				Assert.Equal("LogLevel: Removed from Server:SRV01(1)", run.Output.Trim());
-				Assert.Equal(0L, run.Sql("SELECT count(*) FROM BASTraits"));
+				Assert.Equal(0L, run.Sql("SELECT count(*) FROM BASTraits WHERE TraitId = 2"));
 				Assert.Equal(2, run.Run("-server", "SRV01", "-trait", "LogLevel", "-erase"));
 				Assert.Contains("Trait LogLevel does not exist for Server:SRV01(1)", run.Error);
 			}

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -28,15 +29,21 @@ namespace TraitTool.Tests
 			Directory.CreateDirectory(Dir);
 			if (databaseName == null)
 				return;
-			Sql(databaseName, File.ReadAllText(InBin("BESMgmt.sql")));
+			Sql(databaseName, File.ReadAllText(Stubs("BESMgmt.sql")));
 			foreach (object[] user in new object[][] { new object[] { 1, "alice@example.com" }, new object[] { 2, "albert@example.com" }, new object[] { 3, "bob@example.com" } })
 				Sql(databaseName, "INSERT INTO UserConfig VALUES (@p0, @p1)", user);
 			Sql(databaseName, "INSERT INTO ServerConfig VALUES (@p0, @p1)", 1, "SRV01");
 		}
 
-		public static string InBin(string name)
+		/// <summary>
+		/// A path in the stubs/ folder of the checkout that holds the tests.
+		/// </summary>
+		public static string Stubs(string name)
 		{
-			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name);
+			DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+			while (!Directory.Exists(Path.Combine(dir.FullName, "stubs")))
+				dir = dir.Parent;
+			return Path.Combine(dir.FullName, "stubs", name);
 		}
 
 		/// <summary>
@@ -67,7 +74,15 @@ namespace TraitTool.Tests
 		/// </summary>
 		public int Run(params string[] args)
 		{
-			ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + InBin("TraitTool.exe") + "\" " + string.Join(" ", args.Select(a => "\"" + a + "\"")));
+			return Start("mono", new string[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TraitTool.exe") }.Concat(args));
+		}
+
+		/// <summary>
+		/// Runs a program in the folder, with the environment that Run gives TraitTool.exe.
+		/// </summary>
+		public int Start(string program, IEnumerable<string> args)
+		{
+			ProcessStartInfo psi = new ProcessStartInfo(program, string.Join(" ", args.Select(a => "\"" + a + "\"")));
 			psi.UseShellExecute = false;
 			psi.RedirectStandardOutput = true;
 			psi.RedirectStandardError = true;
