@@ -46,7 +46,6 @@ namespace System.Data.OleDb
 
 		public string CommandText
 		{
-			get { return command_.CommandText; }
 			set { command_.CommandText = value; }
 		}
 	}
