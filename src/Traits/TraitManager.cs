@@ -84,7 +84,7 @@ namespace TraitTool.Traits
 		/// <param name="defn">Definition of trait</param>
 		/// <param name="entries">Domains for which the value needs to be set</param>
 		/// <param name="val">Value to set.</param>
-		/// <returns>true if trait successfully set, false if no change needed to be made or encryption failed.</returns>
+		/// <returns>true if trait successfully set, false if no change needed to be made.</returns>
 		public bool SetTraitValue(TraitDefn defn,ObjectDomainEntryCollection entries,string val)
 		{
 			// The value is converted to its stored form by the data type first, so invalid input
@@ -106,14 +106,13 @@ namespace TraitTool.Traits
 			ObjectDomainEntry tertiaryEntry =  entries.GetEntryForDomain(defn.Domains.TertiaryDomain);
 			TraitTool.Data.BESDataSet.BASTraitsRow row = ds_.FindTrait (defn.PluginId, defn.TraitId, primaryEntry.Id, secondaryEntry.Id, tertiaryEntry.Id,false);
 			// Encryption starts a Java process, so it runs only for secure traits. On failure
-			// nothing is stored and the method returns false.
+			// nothing is stored and an ApplicationException is thrown.
 			if(defn.IsSecure)
 			{
 				encVal = EncryptTraitValue(encVal);
 				if(encVal == null)
 				{
-					Console.WriteLine("Encryption failed.");
-					return false;
+					throw new ApplicationException("Encryption failed.");
 				}
 
 			}

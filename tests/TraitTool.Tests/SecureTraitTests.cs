@@ -17,9 +17,10 @@ namespace TraitTool.Tests
 				run.Sql("INSERT INTO BASServers VALUES (@p0, @p1)", 4, "bas01.example.com");
 				run.PathPrefix = TraitToolRun.Stubs("bas") + ":";
 
-				Assert.Equal(0, run.Run("-basserver", "bas01", "-trait", "AdminPassword", "-set", "s3cret"));
+				Assert.Equal(2, run.Run("-basserver", "bas01", "-trait", "AdminPassword", "-set", "s3cret"));
 				Assert.Contains("Unable to locate", run.Output);
-				Assert.Contains("Encryption failed.", run.Output);
+				Assert.DoesNotContain("Value unchanged", run.Output);
+				Assert.Equal("Encryption failed.", run.Error.Trim());
 				Assert.Equal(0L, run.Sql("SELECT count(*) FROM BASTraits WHERE TraitId = 5"));
 
 				Assert.Equal(0, run.Start("bash", new string[] { TraitToolRun.Stubs("bas/install.sh"), Path.Combine(run.Dir, "bas") }));
