@@ -30,6 +30,12 @@ namespace TraitTool.Tests
 				Assert.NotEqual("s3cret", stored);
 				Assert.True(Convert.FromBase64String(stored).Length >= 16);
 
+				// An encoder that closes its output a while before it exits is still waited for.
+				string slow = Path.Combine(run.Dir, "slow", "java.exe");
+				Directory.CreateDirectory(Path.GetDirectoryName(slow));
+				File.WriteAllText(slow, "#!/bin/sh\n\"" + TraitToolRun.Stubs("bas/java.exe") + "\" \"$@\"\nexec >&-\nsleep 1\n");
+				Assert.Equal(0, run.Start("chmod", new string[] { "+x", slow }));
+				run.PathPrefix = Path.GetDirectoryName(slow) + ":";
 				Assert.Equal(0, run.Run("-basserver", "bas01", "-trait", "AdminPassword", "-set", "other"));
 				Assert.Equal("AdminPassword: Changed '<hidden_value>' to '<hidden_value>' BASServer:bas01.example.com(4)", run.Output.Trim());
 				Assert.NotEqual(stored, run.Sql("SELECT Value FROM BASTraits WHERE TraitId = 5"));
