@@ -252,7 +252,7 @@ namespace TraitTool.CLI
             }
             catch (ApplicationException e)
             {
-                processor.ShowError(e.Message);
+                processor.ShowError("{0}", e.Message);
                 return false;
             }
 		}
@@ -352,7 +352,7 @@ namespace TraitTool.CLI
             }
             catch (ApplicationException e)
             {
-                processor.ShowError(e.Message);
+                processor.ShowError("{0}", e.Message);
                 return false;
             }
 		}
