@@ -75,7 +75,7 @@ namespace TraitTool.Traits
 
 		public static void UnregisterDomain(string domainName)
 		{
-			if	(domainName != "Null")		// Special domain cannot be unregistered
+			if	(String.Compare(domainName, "Null", true) != 0)		// Special domain cannot be unregistered
 			{
 				domains_.Remove(domainName);
 			}
