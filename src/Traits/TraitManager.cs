@@ -204,6 +204,7 @@ namespace TraitTool.Traits
 				return false;
 			}
 			string key = (string) basParamKey.GetValue("JVM Option Number 11");
+			basParamKey.Close();
 
 			// The +1 also skips the leading '-', so "-Dbas.home=C:\BAS" yields "C:\BAS\lib\".
 			if (key!=null) 

@@ -72,9 +72,12 @@ namespace TraitTool.Traits
 			{
 				// External resolution is turned off so the document cannot pull in outside
 				// entities. A missing resource surfaces as the wrapped exception below.
-				XmlTextReader xmlTextReader = new XmlTextReader(ass.GetManifestResourceStream(embeddedName));
-				xmlTextReader.XmlResolver = null;
-				doc.Load (xmlTextReader);
+				// Closing the reader also closes the resource stream.
+				using (XmlTextReader xmlTextReader = new XmlTextReader(ass.GetManifestResourceStream(embeddedName)))
+				{
+					xmlTextReader.XmlResolver = null;
+					doc.Load (xmlTextReader);
+				}
 			}
 			catch(Exception ex)
 			{
