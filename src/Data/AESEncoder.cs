@@ -23,9 +23,7 @@ namespace TraitTool.Data
 			string machineName = System.Environment.MachineName.ToLower();
 			key_ = CreateAESKey(machineName);
 
-			byte [] tempIV = new byte[16];
-			byte[] tempIV2 = tempIV;
-			IV_ = tempIV2;
+			IV_ = new byte[16];
 		}
 
 		public AESEncoder(byte[] key, byte[] IV)

@@ -13,9 +13,8 @@ namespace TraitTool.Data
 		/// </summary>
 		public void LoadData(TraitToolDataSet ds, AbstractQueryBuilder query)
 		{
-			OleDbDataAdapter dataAdapter = new OleDbDataAdapter();
+			OleDbDataAdapter dataAdapter;
 
-			// The adapter passed in above is replaced by the one bound to the new connection.
 			using (OleDbConnection connection = getConnection(out dataAdapter))
 			{
 				OleDbCommand cmd = connection.CreateCommand();
@@ -27,7 +26,7 @@ namespace TraitTool.Data
 
 		public void SaveData(TraitToolDataSet ds, string tableName)
 		{
-			OleDbDataAdapter dataAdapter = new OleDbDataAdapter();
+			OleDbDataAdapter dataAdapter;
 
 			using (OleDbConnection connection = getConnection(out dataAdapter))
 			{

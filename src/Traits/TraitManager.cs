@@ -223,7 +223,6 @@ namespace TraitTool.Traits
 		/// <returns>encrypted string value if succeeded; null if failed</returns>
 		private string EncryptTraitValue(string value)
 		{
-			string javaCommand;
 			string jarLocation;
 			string result;
 
@@ -241,8 +240,7 @@ namespace TraitTool.Traits
 			}
 			try
 			{
-				javaCommand = "java.exe";
-				ExecuteProcess (javaCommand,
+				ExecuteProcess ("java.exe",
 						" -cp \""+jarLocation+"basServerSystem.jar\" com.rim.bes.bas.system.Encoder encodeAES \""+EscapeArgument(value)+"\" "+encKey,
 						"\""+jarLocation+"\"",
 						10000,

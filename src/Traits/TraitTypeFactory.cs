@@ -24,8 +24,7 @@ namespace TraitTool.Traits
                 ConstructorInfo info = (ConstructorInfo)traitTypes[type];
 				if (info == null)
                     throw new ApplicationException(string.Format("Unknown data type '{0}' for trait {1}", type, defnName));
-                TraitDataType tdt = (TraitDataType)info.Invoke(new object[] { typeParams });
-				return tdt;
+                return (TraitDataType)info.Invoke(new object[] { typeParams });
 			}
 			catch (ApplicationException exc)
 			{
