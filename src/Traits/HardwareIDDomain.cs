@@ -7,7 +7,7 @@ namespace TraitTool.Traits
 		/// <summary>
 		/// Ids run from 1 to Int32.MaxValue (2147483647).
 		/// </summary>
-		protected HardwareIDValueDomain() : base(1, 2147483647)
+		protected HardwareIDValueDomain() : base(1, int.MaxValue)
 		{}
 
 		public override string DomainName

@@ -26,7 +26,7 @@ namespace TraitTool.Traits
 
 		public ObjectDomainEntry FindById(int id)
 		{
-			if	(id == -1)
+			if	(id == NullDomain.NULL_OBJECT_ID)
 			{
 				return ObjectDomainManager.NullId;
 			}

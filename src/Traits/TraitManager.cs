@@ -182,9 +182,9 @@ namespace TraitTool.Traits
 			if(row !=null)
 			{
 				// DBNull columns map to -1, the null object id.
-				int primaryId = (row.IsPrimaryObjectIdNull()) ? -1 : row.PrimaryObjectId;
-				int secondaryId = (row.IsSecondaryObjectIdNull()) ? -1 : row.SecondaryObjectId;
-				int tertiaryId = (row.IsTertiaryObjectIdNull()) ? -1 : row.TertiaryObjectId;
+				int primaryId = (row.IsPrimaryObjectIdNull()) ? NullDomain.NULL_OBJECT_ID : row.PrimaryObjectId;
+				int secondaryId = (row.IsSecondaryObjectIdNull()) ? NullDomain.NULL_OBJECT_ID : row.SecondaryObjectId;
+				int tertiaryId = (row.IsTertiaryObjectIdNull()) ? NullDomain.NULL_OBJECT_ID : row.TertiaryObjectId;
 				return new TraitValue(defn,defn.Domains.PrimaryDomain.FindById(primaryId),defn.Domains.SecondaryDomain.FindById(secondaryId),defn.Domains.TertiaryDomain.FindById(tertiaryId),defn.DataType.FromTraitValue(row.Value));
 			}
 			return null;
