@@ -26,7 +26,7 @@ namespace TraitTool.Data
 		{
 			public BASTraitsDataTable() : base(TraitQueryBuilder.TABLENAME)
 			{
-				Columns.Add(TraitQueryBuilder.PLUGIND_COL, typeof(int));
+				Columns.Add(TraitQueryBuilder.PLUGINID_COL, typeof(int));
 				Columns.Add(TraitQueryBuilder.TRAITID_COL, typeof(int));
 				Columns.Add(TraitQueryBuilder.PRIMARYOBJECTID_COL, typeof(int));
 				Columns.Add(TraitQueryBuilder.SECONDARYOBJECTID_COL, typeof(int));
@@ -67,8 +67,8 @@ namespace TraitTool.Data
 
 			public int PluginId
 			{
-				get { return (int) this[TraitQueryBuilder.PLUGIND_COL]; }
-				set { this[TraitQueryBuilder.PLUGIND_COL] = value; }
+				get { return (int) this[TraitQueryBuilder.PLUGINID_COL]; }
+				set { this[TraitQueryBuilder.PLUGINID_COL] = value; }
 			}
 
 			public int TraitId

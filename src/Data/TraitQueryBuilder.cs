@@ -10,7 +10,7 @@ namespace TraitTool.Data
 
 	public class TraitQueryBuilder : AbstractQueryBuilder
 	{
-		public const string PLUGIND_COL = "PluginId";
+		public const string PLUGINID_COL = "PluginId";
 		public const string TRAITID_COL = "TraitId";
 		public const string PRIMARYOBJECTID_COL = "PrimaryObjectId";
 		public const string SECONDARYOBJECTID_COL = "SecondaryObjectId";
@@ -40,9 +40,9 @@ namespace TraitTool.Data
 		{
 			// With PluginId.ANY there is no plugin filter, so rows are ordered by plugin instead.
 			if (pluginId != PluginId.ANY)
-				sbSelect_.AppendFormat("{0}={1}", PLUGIND_COL, (int) pluginId);
+				sbSelect_.AppendFormat("{0}={1}", PLUGINID_COL, (int) pluginId);
 			else
-				AddSortColumn(PLUGIND_COL, SortDirection.Ascending, sbSort_);
+				AddSortColumn(PLUGINID_COL, SortDirection.Ascending, sbSort_);
 
 			// An empty list or one containing ANY_TRAIT_ID adds no trait filter, which leaves all
 			// traits.

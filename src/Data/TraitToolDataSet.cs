@@ -87,8 +87,8 @@ namespace TraitTool.Data
 			{
                 // Filters the loaded table again by plugin and trait id, because Fill adds to a
                 // table that may already hold other traits.
-                string sortClause = TraitQueryBuilder.PLUGIND_COL + "=" + (int)PluginId.BAS+" AND "+TraitQueryBuilder.TRAITID_COL + "=" + 91;
-				DataRow[] rows = Tables[builder.TableName].Select(sortClause, builder.GetOrderByClause());
+                string filterClause = TraitQueryBuilder.PLUGINID_COL + "=" + (int)PluginId.BAS+" AND "+TraitQueryBuilder.TRAITID_COL + "=" + 91;
+				DataRow[] rows = Tables[builder.TableName].Select(filterClause, builder.GetOrderByClause());
 				if (rows.Length > 0)
 				{
 					key = (string)rows[0]["Value"];

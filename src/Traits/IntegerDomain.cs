@@ -3,8 +3,7 @@ using System;
 namespace TraitTool.Traits
 {
 	/// <summary>
-	/// Summary description for IntegerObjectDomain.
-	/// IntegerObjectDomain
+	/// Summary description for IntegerDomain.
 	/// </summary>
 	public abstract class IntegerDomain: IObjectDomain
 	{

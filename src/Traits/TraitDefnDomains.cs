@@ -27,22 +27,22 @@ namespace TraitTool.Traits
 			domains_.Add(secondaryDomain!=null? secondaryDomain:  ObjectDomainManager.NullDomain);
 			domains_.Add(tertiaryDomain!=null? tertiaryDomain:  ObjectDomainManager.NullDomain);
 
-			ArrayList optionalDomains = new ArrayList();
+			ArrayList validDomains = new ArrayList();
 
 			// "Global" is listed first, and only when every given domain is optional or absent,
 			// meaning the trait can be set with no object at all.
 			if(primaryDomain is OptionalDomain || primaryDomain == null)
 				if(secondaryDomain is OptionalDomain || secondaryDomain == null)
 					if(tertiaryDomain is OptionalDomain || tertiaryDomain == null)
-						optionalDomains.Add("Global");
+						validDomains.Add("Global");
 			if(primaryDomain!=null)
-				optionalDomains.Add(primaryDomain.DomainName);
+				validDomains.Add(primaryDomain.DomainName);
 			if(secondaryDomain !=null)
-				optionalDomains.Add(secondaryDomain.DomainName);
+				validDomains.Add(secondaryDomain.DomainName);
 			if(tertiaryDomain !=null)
-				optionalDomains.Add(tertiaryDomain.DomainName);
+				validDomains.Add(tertiaryDomain.DomainName);
 
-			validDomains_ = (string[]) optionalDomains.ToArray(typeof(string));
+			validDomains_ = (string[]) validDomains.ToArray(typeof(string));
 		}
 		public bool Matches(ObjectDomainCollection domainsToMatch)
 		{

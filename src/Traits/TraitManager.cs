@@ -203,14 +203,14 @@ namespace TraitTool.Traits
 			{
 				return false;
 			}
-			string key = (string) basParamKey.GetValue("JVM Option Number 11");
+			string jvmOption = (string) basParamKey.GetValue("JVM Option Number 11");
 			basParamKey.Close();
 
 			// The +1 also skips the leading '-', so "-Dbas.home=C:\BAS" yields "C:\BAS\lib\".
-			if (key!=null) 
+			if (jvmOption!=null) 
 			{
 				// Remove the JVM option number prefix
-				jarLocation = key.Substring(jvmOptionNumberPrefix.Length+1)+"\\lib\\";
+				jarLocation = jvmOption.Substring(jvmOptionNumberPrefix.Length+1)+"\\lib\\";
 				return true;
 			}
 			return false;

@@ -28,7 +28,7 @@ namespace TraitTool.Traits
 
 				// Any domain element may be absent; absent ones become the null domain in
 				// TraitDefnDomains.
-				IObjectDomain master = GetDomain(defn,traitName,"PrimaryDomain");
+				IObjectDomain primary = GetDomain(defn,traitName,"PrimaryDomain");
 				IObjectDomain secondary = GetDomain(defn,traitName,"SecondaryDomain");
 				IObjectDomain tertiary = GetDomain(defn,traitName,"TertiaryDomain");
 
@@ -53,7 +53,7 @@ namespace TraitTool.Traits
 				{
 					masked = true;
 				}
-				TraitDefn traitDefn = new TraitDefn(traitName,pluginId,traitId,new TraitDefnDomains(master,secondary,tertiary),traitDataType,hidden,masked,secure);
+				TraitDefn traitDefn = new TraitDefn(traitName,pluginId,traitId,new TraitDefnDomains(primary,secondary,tertiary),traitDataType,hidden,masked,secure);
 				defns.Add(traitDefn);
 			}
 			return defns;
@@ -65,7 +65,7 @@ namespace TraitTool.Traits
 			Assembly assembly = Assembly.GetCallingAssembly();
 			return LoadTraitDefnsFromEmbeddedResource(assembly,embeddedName);
 		}
-		public static TraitDefnCollection LoadTraitDefnsFromEmbeddedResource(Assembly ass,string embeddedName)
+		public static TraitDefnCollection LoadTraitDefnsFromEmbeddedResource(Assembly assembly,string embeddedName)
 		{
 			XmlDocument doc = new XmlDocument();
 			try
@@ -73,7 +73,7 @@ namespace TraitTool.Traits
 				// External resolution is turned off so the document cannot pull in outside
 				// entities. A missing resource surfaces as the wrapped exception below.
 				// Closing the reader also closes the resource stream.
-				using (XmlTextReader xmlTextReader = new XmlTextReader(ass.GetManifestResourceStream(embeddedName)))
+				using (XmlTextReader xmlTextReader = new XmlTextReader(assembly.GetManifestResourceStream(embeddedName)))
 				{
 					xmlTextReader.XmlResolver = null;
 					doc.Load (xmlTextReader);
